@@ -77,12 +77,14 @@ namespace PDFEdit
             this.mnuInsAuthorLeft.Name = "mnuInsAuthorLeft";
             this.mnuInsAuthorLeft.Size = new System.Drawing.Size(203, 22);
             this.mnuInsAuthorLeft.Text = "Вставить автора слева";
+            this.mnuInsAuthorLeft.Click += new System.EventHandler(this.mnuInsAuthorLeft_Click);
             // 
             // mnuInsAuthorRight
             // 
             this.mnuInsAuthorRight.Name = "mnuInsAuthorRight";
             this.mnuInsAuthorRight.Size = new System.Drawing.Size(203, 22);
             this.mnuInsAuthorRight.Text = "Вставить автора справа";
+            this.mnuInsAuthorRight.Click += new System.EventHandler(this.mnuInsAuthorRight_Click);
             // 
             // AuthorControl
             // 

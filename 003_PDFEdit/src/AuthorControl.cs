@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
 
@@ -46,6 +47,7 @@ namespace PDFEdit
                     ctrl.Text = strItem;
                     ctrl.Size = ctrl.GetRTFControl().GetPreferredSize(ctrl.GetRTFControl().MaximumSize);                 
                     ctrl.Height += 10;
+                    ctrl.GetRTFControl().ContextMenuStrip = contextMenuStrip1;
                     flowData.Controls.Add(ctrl);
                     strAuthor += strItem;
                 }
@@ -63,13 +65,51 @@ namespace PDFEdit
             this.Text = System.Windows.Forms.Clipboard.GetText();
         }
 
+        /// <summary>
+        /// Changes the authors around the one the menu was opened over: inserts the clipboard's
+        /// text at offset from it, or deletes the author there; the result goes through the Text
+        /// setter.
+        /// </summary>
+        private void EditAuthors(int offset, bool insert)
+        {
+            Control src = contextMenuStrip1.SourceControl;
+            while (src != null && !(src is FRTControl.FRTControl))
+                src = src.Parent;
+            List<Control> ctrls = new List<Control>();
+            foreach (Control ctrl in flowData.Controls)
+            {
+                if (ctrl is FRTControl.FRTControl)
+                    ctrls.Add(ctrl);
+            }
+            int n = ctrls.IndexOf(src);
+            if (n < 0)
+                return;
+            List<string> authors = new List<string>(base.Text.Split('\\'));
+            if (insert)
+                authors.Insert(n + offset, System.Windows.Forms.Clipboard.GetText());
+            else if (n + offset >= 0 && n + offset < authors.Count)
+                authors.RemoveAt(n + offset);
+            this.Text = string.Join("\\", authors);
+        }
+
         private void mnuDelAuthorLeft_Click(object sender, EventArgs e)
         {
-
+            EditAuthors(-1, false);
         }
 
         private void mnuDelAuthorRight_Click(object sender, EventArgs e)
         {
+            EditAuthors(1, false);
+        }
+
+        private void mnuInsAuthorLeft_Click(object sender, EventArgs e)
+        {
+            EditAuthors(0, true);
+        }
+
+        private void mnuInsAuthorRight_Click(object sender, EventArgs e)
+        {
+            EditAuthors(1, true);
         }
     }
 }

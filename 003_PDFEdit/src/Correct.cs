@@ -48,9 +48,8 @@ namespace PDFEdit
 
                 str = sb.ToString();
 
-                // A single Replace pass only halves runs of spaces: four spaces become two and
-                // three become two, so longer runs are not fully collapsed.
-                str = str.Replace("  ", " ");
+                // Repeats until a run of spaces of any length is one space.
+                while (str.Contains("  ")) str = str.Replace("  ", " ");
 
                 return str;
             }

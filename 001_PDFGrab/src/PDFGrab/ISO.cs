@@ -42,7 +42,7 @@ namespace PDFGrab
       /// <param name="isoObj"></param>
       /// <param name="strOut"></param>
       [DllImport("BVINITI2.dll")]
-      public extern static void BISO_GetIsoBuffer(nint isoObj, [MarshalAs(UnmanagedType.BStr)] out string strOut);
+      public extern static int BISO_GetIsoBuffer(nint isoObj, [MarshalAs(UnmanagedType.BStr)] out string strOut);
       /// <summary>
       /// Получение кода ошибки
       /// </summary>

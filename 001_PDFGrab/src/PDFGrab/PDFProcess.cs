@@ -17,7 +17,7 @@ namespace PDFGrab
     /// </summary>
     public class PDFProcess
     {
-        public Settings sets = null;
+        public Settings sets;
         public TBDContents tbd = null;
         public string fname;
         public string ffullpath;
@@ -132,8 +132,9 @@ namespace PDFGrab
                         if (tbd.templs.Count > 0)
                         {
                             // Takes the last template even when no scoring ran, so in other modes
-                            // with several templates this is simply the last one loaded.
+                            // with several templates this is simply the last one loaded, prepared here.
                             TemplContentItem templ = tbd.templs.GetItem(tbd.templs.Count - 1);
+                            if (templ.ws == null) templ.PreparePDF(pDoc);
                             validity = templ.ws.GetPercent();
                             Program.LOG("   templ=\"" + templ.templ_id + "\" validity=" + validity);
 
@@ -396,9 +397,7 @@ namespace PDFGrab
             {
                 tbd.prepSID("Count");
 
-                // Logs the loop index, which counts skipped rows too, not the number of rows
-                // inserted.
-                tbd.LOG(120, Convert.ToString(i),"","");
+                tbd.LOG(120, Convert.ToString(num),"","");
 
 
                 MessageBox.Show("СИД = " + fsid + "\n\n" +
