@@ -153,6 +153,7 @@ namespace PDFGrab.Tests
         {
             PDFProcess p = Process("1", "Иванов И.И.; Петров П.П.");
             Ui.Answer(() => p.ShowPDF(false), "Только файлы");
+            Assert.Empty(db.Rows("CONTENTS", "sid = 'JP2026001'"));
             Assert.True(File.Exists(p.isoPath + p.isoName));
             Assert.True(File.Exists(pdf));
 

@@ -18,7 +18,7 @@ namespace PDFGrab.Tests
         }
 
         [Fact]
-        public void PDFtoDoc_ReadsRowsTopToBottomWithFontsAndPageSeparator()
+        public void PDFtoDoc_ReadsRowsTopToBottomWithFontsAndPageSeparatorAndImagesAPage()
         {
             string file = Path.GetTempFileName();
             TestPdf.Write(file,
@@ -26,6 +26,7 @@ namespace PDFGrab.Tests
                 new[] { ("R", 72.0, 100.0, "Вторая страница") });
             PDFDoc doc = PDFUtil.PDFtoDoc(file, true);
             Assert.Equal(2, PDFUtil.PDFtoDocArray(file).Length);
+            Assert.Equal(1653, PDFUtil.PDFtoImage(file, 2).Width);
             File.Delete(file);
 
             Assert.Equal("Bold title\nPlain text\nSlanted line\nВторая страница", doc.ToString());

@@ -58,7 +58,7 @@ namespace PDFGrab
             this.MaximizeBox = false;
             this.MinimizeBox = false;
             this.Name = "TemplSelect";
-            this.StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;
+            this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
             this.Text = "Выбор шаблона";
             this.ResumeLayout(false);
         }
