@@ -132,7 +132,7 @@ namespace PDFGrab
                         if (tbd.templs.Count > 0)
                         {
                             // Takes the last template even when no scoring ran, so in other modes
-                            // with several templates this is simply the last one loaded, prepared here.
+                            // with several templates this is the last one loaded, prepared here if unscored.
                             TemplContentItem templ = tbd.templs.GetItem(tbd.templs.Count - 1);
                             if (templ.ws == null) templ.PreparePDF(pDoc);
                             validity = templ.ws.GetPercent();
