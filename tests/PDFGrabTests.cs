@@ -135,6 +135,19 @@ namespace PDFGrab.Tests
         }
 
         [Fact]
+        public void RunOnAnIssueLockedByAnotherLoginOpensNoEditor()
+        {
+            TBDContents other = db.Connect("editor", "editor");
+            other.sid = "JP2026001";
+            other.prepSID("LOCK");
+            PDFProcess p = Process("1");
+            bool editor = false;
+            Ui.Answer(p.Run, "Отмена", f => editor = true);
+            Assert.False(editor);
+            Assert.Single(db.Rows("ISSUE", "sid = 'JP2026001' and lock_login = 'editor'"));
+        }
+
+        [Fact]
         public void OkSavesTheKeptRowsExportsAndMovesThePdf()
         {
             PDFProcess p = Process("1", "Иванов И.И.", "###", "Петров П.П.");

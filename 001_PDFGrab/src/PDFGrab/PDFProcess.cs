@@ -91,7 +91,7 @@ namespace PDFGrab
                 tbd.templs.ClearAllResult();
             }
 
-            if (tbd.prepSID("LOCK") != 0)
+            if (tbd.prepSID("LOCK") != 0 || tbd.rc != 0)
             {
                 MessageBox.Show("Ошибка при блокировке '" + tbd.sid + "'", "");
                 return;
