@@ -151,10 +151,15 @@ namespace PDFGrab.Tests
         public void OkSavesTheKeptRowsExportsAndMovesThePdf()
         {
             PDFProcess p = Process("1", "Иванов И.И.", "###", "Петров П.П.");
+            string load = p.tbd.COMMAND_CNTLOAD;
+            p.tbd.COMMAND_CNTLOAD = "tbd.asktex.CONTENTS_MISSING";
+            Ui.Answer(() => p.ShowPDF(false), "Сохранить");
+            Assert.True(File.Exists(pdf));
+            p.tbd.COMMAND_CNTLOAD = load;
             Ui.Answer(() => p.ShowPDF(false), "Сохранить");
             Assert.Equal(new[] { "1 Иванов И.И. 5 True", "2 Петров П.П. 7 True" },
                 db.Rows("CONTENTS", "sid = 'JP2026001'").Select(r => r["num"] + " " + r["f001"] + " " + r["f043"] + " " + r["loaded"]));
-            Assert.Single(db.Rows("CONTENTS_GRAB_PROTOCOL", "id_error = 120 and p1 = '2'"));
+            Assert.Equal(2, db.Rows("CONTENTS_GRAB_PROTOCOL", "id_error = 120 and p1 = '2'").Length);
             Assert.Equal(2, File.ReadAllLines(p.isoPath + p.txtName).Length);
             Assert.True(File.Exists(p.isoPath + p.isoName));
             Assert.False(File.Exists(pdf));
@@ -196,6 +201,14 @@ namespace PDFGrab.Tests
             Program.LOG("after");
             Assert.True(new FileInfo(Path.Combine(dir, "PDFGrab_log.bak")).Length > 1000000);
             Assert.InRange(new FileInfo(Path.Combine(dir, "PDFGrab.log")).Length, 1, 100);
+
+            string bak = Path.Combine(dir, "PDFGrab_log.bak");
+            File.Delete(bak);
+            Directory.CreateDirectory(bak);
+            Program.LOG(new string('x', 1000001));
+            Program.LOG("kept");
+            Directory.Delete(bak);
+            Assert.EndsWith("\tkept", File.ReadAllLines(Path.Combine(dir, "PDFGrab.log")).Last());
         }
     }
 }

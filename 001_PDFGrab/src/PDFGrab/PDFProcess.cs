@@ -175,6 +175,7 @@ namespace PDFGrab
             switch (r)
             {
                 case DialogResult.Cancel:
+                default:
                     ts.Dispose();
                     break;
             }
@@ -280,9 +281,9 @@ namespace PDFGrab
                 {
                     contents = pdfEd.retWiseContents;
                     Directory.CreateDirectory(isoPath);
-                    writeISO(contents, isoPath + isoName);
-                    writeTXT(contents, isoPath + txtName);
-                    if (!writeTBD(contents, tbd.sid, 1))
+                    bool saved = writeISO(contents, isoPath + isoName);
+                    saved &= writeTXT(contents, isoPath + txtName);
+                    if (!saved || !writeTBD(contents, tbd.sid, 1))
                     {
                         return;
                     }
@@ -378,7 +379,6 @@ namespace PDFGrab
                 else if (nMode == 1)
                 {
                     tbd.insertRecLoad(num, wItem);
-                    break;
                 }
 
                 if (tbd.rc != 0)
@@ -391,6 +391,10 @@ namespace PDFGrab
                         MessageBoxButtons.YesNo,
                         MessageBoxIcon.Warning);
                     return false;
+                }
+                if (nMode == 1)
+                {
+                    break;
                 }
             }
             if (nMode == 0)
@@ -412,9 +416,10 @@ namespace PDFGrab
 
         /// <summary>
         /// Writes one line per kept row in code page 1251: sequence number, author, header, page,
-        /// language and superheader, separated by tabs. getSavedData reads this format back.
+        /// language and superheader, separated by tabs. getSavedData reads this format back. A
+        /// failure is shown and returns false.
         /// </summary>
-        private void writeTXT(List<Wise.out_elt> contents, string fname)
+        private bool writeTXT(List<Wise.out_elt> contents, string fname)
         {
             try
             {
@@ -452,12 +457,13 @@ namespace PDFGrab
                     MessageBoxButtons.OK,
                     MessageBoxIcon.Information);
 
-
+                return true;
             }
             catch (Exception ex)
             {
                 MessageBox.Show(ex.Message, "PDFGrab", 
                     MessageBoxButtons.OK, MessageBoxIcon.Error);
+                return false;
             }
 
         }
@@ -466,9 +472,9 @@ namespace PDFGrab
         /// <summary>
         /// Rebuilds the ISO file from nothing. Each kept row becomes one record with its sequence
         /// number in field 608, and a record is appended only when the buffer is non-empty and the
-        /// library reports no error.
+        /// library reports no error. A failure is shown and returns false.
         /// </summary>
-        private void writeISO(List<Wise.out_elt> contents, string fname)
+        private bool writeISO(List<Wise.out_elt> contents, string fname)
         {
             try
             {
@@ -519,12 +525,13 @@ namespace PDFGrab
                 }
                 ISO.BISO_Close(h);
 
-            
+                return true;
             }
             catch (Exception ex)
             {
                 MessageBox.Show(ex.Message, "PDFGrab", 
                     MessageBoxButtons.OK, MessageBoxIcon.Error);
+                return false;
             }
 
 

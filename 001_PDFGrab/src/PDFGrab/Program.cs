@@ -59,11 +59,11 @@ namespace PDFGrab
                         {
                             m_logFile.Flush();
                             m_logFile.Close();
+                            m_logFile = null;
                             // The old backup is deleted first because File.Move fails when the
                             // target already exists; only one backup is kept.
                             File.Delete(logBackFileName);
                             File.Move(logFileName, logBackFileName);
-                            m_logFile = null;
                         }
                         catch { }
                     }

@@ -583,11 +583,13 @@ namespace PDFGrab
 
 
         /// <summary>
-        /// Common failure state: rc is -1, the message is kept, and unm, langBO and templs are
-        /// dropped, so a later getTempls or Run needs templs reloaded.
+        /// Common failure state: the shared connection is closed for the next call, rc is -1, the
+        /// message is kept, and unm, langBO and templs are dropped, so a later getTempls or Run
+        /// needs templs reloaded.
         /// </summary>
         private void ClearAll(string msg)
         {
+            if (connection != null) connection.Close();
             errmsg = msg;
             unm = 0;
             langBO = "";
@@ -625,6 +627,7 @@ namespace PDFGrab
             }
             catch (Exception ex)
             {
+                if (this.connection != null) this.connection.Close();
                 MessageBox.Show(ex.Message);
             }
 
