@@ -70,6 +70,11 @@ namespace PDFGrab.Tests
             PDFDoc columns = doc.UnionColumns();
             Assert.Equal("L1\nL2\nR1\nR2", columns.ToString());
             Assert.Equal(100, columns.GetItem(2, 0).x);
+
+            var crossed = new PDFDoc();
+            foreach (var t in new[] { T("L", 50, 100, 200), T("wide line", 20, 120, 300), T("R", 350, 140, 200) })
+                crossed.AddNew(t);
+            Assert.Same(crossed, crossed.UnionColumns());
         }
     }
 }

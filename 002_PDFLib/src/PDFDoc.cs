@@ -251,7 +251,7 @@ namespace PDFLib
 
             try
             {
-                foreach (List<PdfTextInfo> li in dataGrid)
+                foreach (List<PdfTextInfo> li in dataGrid.Select(row => new List<PdfTextInfo>(row)))
                 {
                     for (int i = 0; i < li.Count; i++)
                     {
@@ -379,7 +379,7 @@ namespace PDFLib
                 {
                     for (int j = 0; j < GetColCountInRow(i); j++)
                     {
-                        PdfTextInfo Item = GetItem(i, j);
+                        PdfTextInfo Item = GetItem(i, j).Clone();
                         if (Item.x > docInfo.gapStart)
                         {
                             Item.x -= docInfo.gapStart;
@@ -434,23 +434,24 @@ namespace PDFLib
                     {
                         PointF GapRange = GapRanges[k];
                         // A fragment starting inside the range splits it into the parts left and
-                        // right of the fragment. Each part is kept only if longer than 5.
+                        // right of the fragment. Each part is kept only if longer than 5. The parts
+                        // take the range's place, and k steps back so the loop goes on with the next.
                         if (Item.x >= GapRange.X && Item.x <= GapRange.Y)
                         {
                             GapRanges.RemoveAt(k);
-                            k = k > 0 ? k - 1 : 0;
                             if (Item.x - GapRange.X > 5.0)
                                 GapRanges.Insert(k++, new PointF(GapRange.X, Item.x));
                             if (Item.x + Item.width + 5.0 < GapRange.Y)
                                 GapRanges.Insert(k++, new PointF(Item.x + Item.width, GapRange.Y));
+                            k--;
                         }
                         else
                         if(Item.x + Item.width >= GapRange.X && Item.x < GapRange.Y)
                         {
                             GapRanges.RemoveAt(k);
-                            k = k > 0 ? k - 1 : 0;
                             if (Item.x + Item.width + 5.0 < GapRange.Y)
                                 GapRanges.Insert(k++, new PointF(Item.x + Item.width, GapRange.Y));
+                            k--;
                         }
                     }
                 }

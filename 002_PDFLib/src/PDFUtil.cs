@@ -117,10 +117,10 @@ namespace PDFLib
         public static System.Drawing.Image PDFtoImage(string pdfFile, int nPage)
         {
             System.Drawing.Image image;
+            string fileName = null;
 
             try
             {
-                string fileName;
                 fileName = System.IO.Path.GetTempFileName();
                 LaunchCommandLineApp(pdfFile, nPage, fileName);
 
@@ -136,7 +136,8 @@ namespace PDFLib
             }
             catch
             {
-
+                // A page that did not load leaves no temporary file behind.
+                if (fileName != null) File.Delete(fileName);
             }
             return null;
         }
