@@ -148,10 +148,10 @@ namespace WiseExDll
 
         public static string TerminationReplace(string strIn, string termErr, string termTrue)
         {
-            int n = FindErrorCombination(strIn, termErr + @"\b");
+            int n = FindErrorCombination(strIn, @"(?!^)" + termErr + @"\b");
 
-            // Only a match past index 0 is replaced, and the recursion repeats until no word-final
-            // occurrence remains.
+            // Only a match past index 0 is looked for and replaced, and the recursion repeats until
+            // no word-final occurrence remains.
             if (n > 0)
             {
                 strIn = strIn.Remove(n, termErr.Length);
