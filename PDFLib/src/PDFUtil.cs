@@ -25,10 +25,9 @@ namespace PDFLib
                 using (PdfReader reader = new PdfReader(rfaf, null))
                 {
                     iTextSharp.text.Rectangle rectangle = reader.GetPageSize(nPage);
-                    PdfDictionary pdfInfo = reader.GetPageN(nPage);
                     // Page height lets y count down from the top edge.
                     TextStrategyEx strategy = new TextStrategyEx(rectangle.Height);
-                    string currentText = PdfTextExtractor.GetTextFromPage(reader, nPage, strategy);
+                    PdfTextExtractor.GetTextFromPage(reader, nPage, strategy);
                     foreach (PdfTextInfo iter in strategy.dataList)
                         pdfDoc.AddNew(iter);
                 }
@@ -154,11 +153,9 @@ namespace PDFLib
             string page = Convert.ToString(nPage);
             ProcessStartInfo startInfo = new ProcessStartInfo();
             {
-                startInfo.CreateNoWindow = false;
                 startInfo.UseShellExecute = false;
                 startInfo.RedirectStandardError = false;
                 startInfo.RedirectStandardOutput = false;
-                startInfo.UseShellExecute = false;
                 startInfo.CreateNoWindow = true;
                 startInfo.FileName = "gswin32c.exe";
                 startInfo.WindowStyle = ProcessWindowStyle.Hidden;

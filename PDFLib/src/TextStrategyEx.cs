@@ -43,21 +43,11 @@ namespace PDFLib
             base.RenderText(renderInfo);
             int nIndex;
             string str = renderInfo.GetText();     // 获取打印文本
-            LineSegment lineSegment1 = renderInfo.GetDescentLine();   // 获取基准线段
-            LineSegment lineSegment2 = renderInfo.GetAscentLine();   // 获取上升线段
-            LineSegment lineSegment3 = renderInfo.GetBaseline();   // 基线‌    // Get the baseline of the current text render instance
-            float num2 = renderInfo.GetRise();    // 获取中央的Y偏移．上标、下标中的偏移量。
-            LineSegment lineSegment4 = renderInfo.GetAscentLine();  // Returns the line describing the ascent (i.e.: the highest point a rendered character might occupy)
-            LineSegment lineSegment5 = renderInfo.GetBaseline();     // Returns the line describing the baseline (i.e.: the line where most characters align).  In some cases, characters may drop below the baseline
-            LineSegment lineSegment6 = renderInfo.GetDescentLine();     // Get the descent line for the text
+            LineSegment ascentLine = renderInfo.GetAscentLine();  // Returns the line describing the ascent (i.e.: the highest point a rendered character might occupy)
+            LineSegment descentLine = renderInfo.GetDescentLine();     // Get the descent line for the text
 
-            #region 只是示范如何得到字符。
-            LineSegment lineSegment7 = renderInfo.GetUnscaledBaseline();   // 字符基线
-            IList<TextRenderInfo> lst = renderInfo.GetCharacterRenderInfos();
-            #endregion
-
-            Vector vector1 = lineSegment6.GetStartPoint();// something from Descent line
-            Vector vector2 = lineSegment4.GetEndPoint(); // something from Ascent line
+            Vector descentStart = descentLine.GetStartPoint();
+            Vector ascentEnd = ascentLine.GetEndPoint();
             DocumentFont documentFont = renderInfo.GetFont();
 
             string postscriptfontName = documentFont.PostscriptFontName;
@@ -85,11 +75,11 @@ namespace PDFLib
             Vector deviceSpaceFontSize = new Vector(0, gs.FontSize, 0).Cross(matrix);
             float fontSize = deviceSpaceFontSize.Length;
 
-            Rectangle rectangle = new Rectangle(vector1[Vector.I1], vector1[Vector.I2], vector2[Vector.I1], vector2[Vector.I2]);
+            Rectangle rectangle = new Rectangle(descentStart[Vector.I1], descentStart[Vector.I2], ascentEnd[Vector.I1], ascentEnd[Vector.I2]);
             // Matching uses exact float equality of the flipped start point.
-            int nIndexRect = SearchUseRect(vector1[Vector.I1], deltaY - vector1[Vector.I2]);
+            int nIndexRect = SearchUseRect(descentStart[Vector.I1], deltaY - descentStart[Vector.I2]);
             if (nIndexRect < 0)
-                dataList.Add(new PdfTextInfo(str, vector1[Vector.I1], deltaY - vector1[Vector.I2], rectangle.Height, rectangle.Width, postscriptfontName, fontSize));
+                dataList.Add(new PdfTextInfo(str, descentStart[Vector.I1], deltaY - descentStart[Vector.I2], rectangle.Height, rectangle.Width, postscriptfontName, fontSize));
             else
                 dataList[nIndexRect].Text += str;
         }
@@ -104,7 +94,7 @@ namespace PDFLib
         {
             for (int i = 0; i < dataList.Count; i++)
             {
-                PdfTextInfo pTxtInfo = (PdfTextInfo)dataList[i];
+                PdfTextInfo pTxtInfo = dataList[i];
                 if (pTxtInfo.x == x && pTxtInfo.y == y)
                     return i;
             }

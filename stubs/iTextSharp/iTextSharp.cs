@@ -34,10 +34,6 @@ namespace iTextSharp.text.pdf
         internal string Path { get; }
     }
 
-    public class PdfDictionary
-    {
-    }
-
     public class PdfReader : IDisposable
     {
         private readonly PdfDocument document;
@@ -59,14 +55,8 @@ namespace iTextSharp.text.pdf
             return new Rectangle((float)box.Left, (float)box.Bottom, (float)box.Right, (float)box.Top);
         }
 
-        public PdfDictionary GetPageN(int n)
-        {
-            GetPage(n);
-            return new PdfDictionary();
-        }
-
         /// <summary>
-        /// Keeps the last page read, as PDFUtil asks for the same page three times.
+        /// Keeps the last page read, as PDFUtil asks for the same page twice.
         /// </summary>
         internal Page GetPage(int n)
         {
@@ -206,16 +196,9 @@ namespace iTextSharp.text.pdf.parser
         }
 
         public LineSegment GetBaseline() => Line(y);
-        public LineSegment GetUnscaledBaseline() => Line(y);
         public LineSegment GetAscentLine() => Line((float)letters.Max(l => l.BoundingBox.Top));
         public LineSegment GetDescentLine() => Line((float)letters.Min(l => l.BoundingBox.Bottom));
-        public float GetRise() => 0;
         public DocumentFont GetFont() => new DocumentFont(letters[0].FontDetails);
-
-        public IList<TextRenderInfo> GetCharacterRenderInfos()
-        {
-            return letters.Select(l => new TextRenderInfo(new[] { l })).ToList();
-        }
 
         private LineSegment Line(float lineY)
         {
