@@ -241,21 +241,21 @@ namespace PDFGrab
                 {
                     connection.Open();
                 }
-                SqlCommand sqlCommnand = setCommandGetFName(id);
+                SqlCommand sqlCommand = setCommandGetFName(id);
 
                 DataTable tbl;
-                using (SqlDataReader sqlReader = sqlCommnand.ExecuteReader())
+                using (SqlDataReader sqlReader = sqlCommand.ExecuteReader())
                 {
                     tbl = new DataTable();
                     tbl.Load(sqlReader);
                 }
 
-                fname = Convert.ToString(sqlCommnand.Parameters["@Fname"].Value);
+                fname = Convert.ToString(sqlCommand.Parameters["@Fname"].Value);
 
-                errmsg = Convert.ToString(sqlCommnand.Parameters["@errmsg"].Value);
-                rc = Convert.ToInt32(sqlCommnand.Parameters["@RC"].Value);
+                errmsg = Convert.ToString(sqlCommand.Parameters["@errmsg"].Value);
+                rc = Convert.ToInt32(sqlCommand.Parameters["@RC"].Value);
 
-                sqlCommnand.Dispose();
+                sqlCommand.Dispose();
 
                 connection.Close();
 
@@ -318,18 +318,18 @@ namespace PDFGrab
             sqlCommand.CommandText = COMMAND_TEMPLS;
             sqlCommand.CommandType = CommandType.StoredProcedure;
 
-            SqlParameter parameterUNM = new SqlParameter("@UNM", SqlDbType.Int);
-            parameterUNM.Direction = ParameterDirection.Input;
-            parameterUNM.Value = unm;
-            sqlCommand.Parameters.Add(parameterUNM);
+            SqlParameter parameter = new SqlParameter("@UNM", SqlDbType.Int);
+            parameter.Direction = ParameterDirection.Input;
+            parameter.Value = unm;
+            sqlCommand.Parameters.Add(parameter);
 
-            parameterUNM = new SqlParameter("@errmsg", SqlDbType.VarChar, 250);
-            parameterUNM.Direction = ParameterDirection.Output;
-            sqlCommand.Parameters.Add(parameterUNM);
+            parameter = new SqlParameter("@errmsg", SqlDbType.VarChar, 250);
+            parameter.Direction = ParameterDirection.Output;
+            sqlCommand.Parameters.Add(parameter);
 
-            parameterUNM = new SqlParameter("@RC", SqlDbType.Int);
-            parameterUNM.Direction = ParameterDirection.ReturnValue;
-            sqlCommand.Parameters.Add(parameterUNM);
+            parameter = new SqlParameter("@RC", SqlDbType.Int);
+            parameter.Direction = ParameterDirection.ReturnValue;
+            sqlCommand.Parameters.Add(parameter);
 
             return sqlCommand;
         }
@@ -345,27 +345,27 @@ namespace PDFGrab
             sqlCommand.CommandText = COMMAND_CONTENTS_FILENAME;
             sqlCommand.CommandType = CommandType.StoredProcedure;
 
-            SqlParameter parameterUNM = new SqlParameter("@UNM", SqlDbType.Int);
-            parameterUNM.Direction = ParameterDirection.Input;
-            parameterUNM.Value = unm;
-            sqlCommand.Parameters.Add(parameterUNM);
+            SqlParameter parameter = new SqlParameter("@UNM", SqlDbType.Int);
+            parameter.Direction = ParameterDirection.Input;
+            parameter.Value = unm;
+            sqlCommand.Parameters.Add(parameter);
 
-            parameterUNM = new SqlParameter("@Fname", SqlDbType.VarChar, 250);
-            parameterUNM.Direction = ParameterDirection.Output;
-            sqlCommand.Parameters.Add(parameterUNM);
+            parameter = new SqlParameter("@Fname", SqlDbType.VarChar, 250);
+            parameter.Direction = ParameterDirection.Output;
+            sqlCommand.Parameters.Add(parameter);
 
             // @SID is declared as an output but never read back by GetFNameByUNM.
-            parameterUNM = new SqlParameter("@SID", SqlDbType.VarChar, 250);
-            parameterUNM.Direction = ParameterDirection.Output;
-            sqlCommand.Parameters.Add(parameterUNM);
+            parameter = new SqlParameter("@SID", SqlDbType.VarChar, 250);
+            parameter.Direction = ParameterDirection.Output;
+            sqlCommand.Parameters.Add(parameter);
 
-            parameterUNM = new SqlParameter("@errmsg", SqlDbType.VarChar, 250);
-            parameterUNM.Direction = ParameterDirection.Output;
-            sqlCommand.Parameters.Add(parameterUNM);
+            parameter = new SqlParameter("@errmsg", SqlDbType.VarChar, 250);
+            parameter.Direction = ParameterDirection.Output;
+            sqlCommand.Parameters.Add(parameter);
 
-            parameterUNM = new SqlParameter("@RC", SqlDbType.Int);
-            parameterUNM.Direction = ParameterDirection.ReturnValue;
-            sqlCommand.Parameters.Add(parameterUNM);
+            parameter = new SqlParameter("@RC", SqlDbType.Int);
+            parameter.Direction = ParameterDirection.ReturnValue;
+            sqlCommand.Parameters.Add(parameter);
 
             return sqlCommand;
         }
@@ -613,11 +613,11 @@ namespace PDFGrab
                 SqlCommand command = new SqlCommand();
                 command.Connection = connection;
                 command.CommandText = query;
-                command.Parameters.AddWithValue("@sid", (object)this.sid ?? "");
+                command.Parameters.AddWithValue("@sid", this.sid ?? "");
                 command.Parameters.AddWithValue("@idError", idError);
-                command.Parameters.AddWithValue("@p1", (object)p1 ?? "");
-                command.Parameters.AddWithValue("@p2", (object)p2 ?? "");
-                command.Parameters.AddWithValue("@comment", (object)comment ?? "");
+                command.Parameters.AddWithValue("@p1", p1 ?? "");
+                command.Parameters.AddWithValue("@p2", p2 ?? "");
+                command.Parameters.AddWithValue("@comment", comment ?? "");
                 // ExecuteReader is used for an insert, and the reader it returns is left
                 // undisposed before the connection is closed.
                 command.ExecuteReader();
