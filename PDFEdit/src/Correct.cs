@@ -166,7 +166,7 @@ namespace PDFEdit
     //************************************************************************
     public class TemplContentItem : IComparable<TemplContentItem>
     {
-        public int weight = new int();
+        public int weight = 0;
         public string templ_id;
         public string sequence;
 

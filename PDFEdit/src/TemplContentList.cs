@@ -14,7 +14,7 @@ namespace PDFEdit
 
         public void ClearAll()
         {
-            items.Clear(); ;
+            items.Clear();
         }
 
         public void AddNew(TemplContentItem tItem)

@@ -480,7 +480,6 @@ namespace PDFGrab
             {
                 File.Delete(fname);
 
-                int ret;
                 Wise.out_elt wItem;
 
                 IntPtr h = ISO.BISO_Create("");
@@ -515,7 +514,7 @@ namespace PDFGrab
                     ISO.BISO_AddField(h, "141", wItem.Lang);
                     ISO.BISO_AddField(h, "777", wItem.SuperHeader.Text);
 
-                    ret = ISO.BISO_GetIsoBuffer(h, out rec);
+                    ISO.BISO_GetIsoBuffer(h, out rec);
 
                     if (!String.IsNullOrEmpty(rec) && ISO.BISO_GetErrorCode(h) == 0)
                     {
