@@ -29,7 +29,7 @@ namespace PDFGrab
                 UriBuilder uri = new UriBuilder(System.Reflection.Assembly.GetExecutingAssembly().CodeBase);
                 return Path.GetDirectoryName(System.Uri.UnescapeDataString(uri.Path));
             }
-            catch (Exception e) { }
+            catch (Exception) { }
             // On failure this returns an empty string, so Path.Combine callers end up with a bare
             // file name relative to the current directory.
             return "";
