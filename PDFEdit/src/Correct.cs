@@ -71,12 +71,12 @@ namespace PDFEdit
                 // Backslash separators are turned back into ", " before WiseEx.RAutors runs, and
                 // SetAuthorSeparator restores them afterwards, so the shared call always sees
                 // comma-separated names.
-                str = DelAuhorSeparator(str);
-                string str1 = WiseEx.RAutors(str);
+                str = DelAuthorSeparator(str);
+                string corrected = WiseEx.RAutors(str);
                 // An empty result from RAutors is treated as "no change" and the separator-cleaned
                 // text is kept.
-                if (!String.IsNullOrEmpty(str1))
-                    str = str1;
+                if (!String.IsNullOrEmpty(corrected))
+                    str = corrected;
 
                 str = SetAuthorSeparator(str);
 
@@ -134,14 +134,14 @@ namespace PDFEdit
         {
             // Example: "Ivanov, Petrov" becomes "Ivanov \ Petrov". The last Replace turns doubled
             // separators "\ \ " into one.
-            string str1 = str.Replace(", ", " \\ ");
-            str1 = str1.Replace("  ", " ");
-            return str1.Replace("\\ \\ ", "\\ ");
+            string result = str.Replace(", ", " \\ ");
+            result = result.Replace("  ", " ");
+            return result.Replace("\\ \\ ", "\\ ");
         }
-        static string DelAuhorSeparator(string str)
+        static string DelAuthorSeparator(string str)
         {
-            string str1 = str.Replace("\\", ", ");
-            return str1.Replace("  ", " ");
+            string result = str.Replace("\\", ", ");
+            return result.Replace("  ", " ");
         }
 
         //*********************************************************************
@@ -154,9 +154,9 @@ namespace PDFEdit
 
                 str = AllData(str);
 
-                string str1 = WiseEx.RZag(str);
-                if (!String.IsNullOrEmpty(str1))
-                    str = str1;
+                string corrected = WiseEx.RZag(str);
+                if (!String.IsNullOrEmpty(corrected))
+                    str = corrected;
                 return str;
             }
             catch { }
