@@ -264,7 +264,7 @@ namespace PDFLib
                             // nFontDivergence, so both count as 10.
                             double infoItemFontSize = Math.Round(infoItem.fontSize, 0);
                             double FormerInfoItemFontSize = Math.Round(FormerInfo.fontSize, 0);
-                            double FontDiverder = Math.Abs(Math.Round(FormerInfo.fontSize - infoItem.fontSize, 1));
+                            double FontDivergence = Math.Abs(Math.Round(FormerInfo.fontSize - infoItem.fontSize, 1));
                             // Positive means this fragment sits lower than the previous one,
                             // negative means higher.
                             double rowDivergence = Math.Round(infoItem.y - FormerInfo.y, 0);
@@ -276,7 +276,7 @@ namespace PDFLib
                             // divides by zero.
                             if (width <= 0.0) width = 1.0;
                             //视为未改变字体大小
-                            if (FontDiverder <= nFontDivergence)
+                            if (FontDivergence <= nFontDivergence)
                                 infoItemFontSize = FormerInfoItemFontSize;
 
                             //添加 下标数据
